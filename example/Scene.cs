@@ -39,12 +39,13 @@ public static class Scene
         hud.myTransform = (RectTransform)h;
         hud.myTransform.rect = new Rect(-400, -300, 800, 600);
 
-        hud.tutorialPanel = Make<TutorialPanel>("Tutorial", h);
-        hud.tutorialPanel.myGameObject = hud.tutorialPanel.gameObject;
-        hud.tutorialPanel.myAnimator = hud.tutorialPanel.gameObject.AddComponent<Animator>();
-        hud.tutorialPanel.myAnimator.events["turn"] = "ChangeFrame";
-        hud.tutorialPanel.frames = new[] { Make("Frame 0", h.Find("Tutorial")), Make("Frame 1", h.Find("Tutorial")), Make("Frame 2", h.Find("Tutorial")) };
-        hud.tutorialPanel.gameObject.AddComponent<Button>().onClick.AddListener(hud.tutorialPanel.TouchdScreen);
+        TutorialPanel tutorial = Make<TutorialPanel>("Tutorial", h);
+        tutorial.myGameObject = tutorial.gameObject;
+        tutorial.myAnimator = tutorial.gameObject.AddComponent<Animator>();
+        tutorial.myAnimator.events["turn"] = "ChangeFrame";
+        tutorial.frames = new[] { Make("Frame 0", tutorial.transform), Make("Frame 1", tutorial.transform), Make("Frame 2", tutorial.transform) };
+        tutorial.gameObject.AddComponent<Button>().onClick.AddListener(tutorial.TouchdScreen);
+        hud.tutorialPanel = tutorial;
 
         hud._fraudText = Make<Text>("Fraud Text", h);
         hud._fraudText.text = "Trick!";

@@ -33,7 +33,9 @@ namespace UnityEngine
             GameObject copy = original.CopyTree(copies);
             foreach (object value in copies.Values)
             {
-                for (Type type = value.GetType(); value is Component && type != typeof(Component); type = type.BaseType)
+                if (!(value is Component))
+                    continue;
+                for (Type type = value.GetType(); type != typeof(Component); type = type.BaseType)
                 {
                     foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
