@@ -193,12 +193,13 @@ public class JobTests
     [Fact]
     public void A_feint_while_misbehaving_raises_the_fraud_text_and_fades_it()
     {
-        for (int seed = 0; _events.Count == 0 || _events[0] != ClassroomEvents.TeacherFraud; seed++)
+        for (int seed = 0; seed < 20 && (_events.Count == 0 || _events[0] != ClassroomEvents.TeacherFraud); seed++)
         {
             Start(seed);
             Run("press");
             WaitUntil(() => _events.Count > 0, 6);
         }
+        Assert.Equal(ClassroomEvents.TeacherFraud, _events[0]);
         Text fraud = TextAt("HUD/Fraud Text");
         Run("wait 0.04");
         Assert.Equal(1, fraud.color.a);
