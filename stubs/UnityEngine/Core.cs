@@ -188,16 +188,7 @@ namespace UnityEngine
             return copy;
         }
 
-        // Every object of the scene, parents before their children.
-        internal static List<GameObject> Scene()
-        {
-            List<GameObject> all = new List<GameObject>();
-            foreach (GameObject root in roots)
-                root.Collect(all);
-            return all;
-        }
-
-        private void Collect(List<GameObject> all)
+        internal void Collect(List<GameObject> all)
         {
             all.Add(this);
             foreach (Transform child in _transform.children)
@@ -396,7 +387,7 @@ namespace UnityEngine
         // An empty scene at time 0: every script of the old one gets OnDestroy.
         public static void Reset()
         {
-            foreach (GameObject gameObject in GameObject.Scene())
+            foreach (GameObject gameObject in Objects())
                 gameObject.SendMessage("OnDestroy");
             GameObject.roots.Clear();
             Coroutine.running.Clear();
@@ -443,9 +434,13 @@ namespace UnityEngine
             return live;
         }
 
+        // Every object of the scene, parents before their children.
         public static List<GameObject> Objects()
         {
-            return GameObject.Scene();
+            List<GameObject> all = new List<GameObject>();
+            foreach (GameObject root in GameObject.roots)
+                root.Collect(all);
+            return all;
         }
     }
 }
