@@ -103,8 +103,7 @@ public class GameHud : MonoBehaviour {
 
         _pauseButton.onClick.AddListener(ShowPausePanel);
 
-        // ShowTutorial marks the tutorial complete as soon as it is shown, not when it is
-        // dismissed.
+        // The tutorial is marked complete only when the question tutorial is seen (TutorialSeen).
         if (GamePlayerPrefs.Instance.IsTutorialCompleted())
             tutorialPanel.Deactivate();
         else
@@ -129,7 +128,6 @@ public class GameHud : MonoBehaviour {
     public void ShowTutorial()
     {
         tutorialPanel.Activate();
-        GamePlayerPrefs.Instance.CompleteTutorial();
     }
 
     private void Classroom_StudentEvent(ClassroomEvents eventType, object eventData)
@@ -197,6 +195,8 @@ public class GameHud : MonoBehaviour {
         if (_monkeyTimer > 0)
             return;
 
+        // An accepted press cancels the silence left pending by a quick release.
+        CancelInvoke("SilentBoys");
         Classroom.Instance.DoMonkey();
 
         _monkeyTimer = 0.15f;
@@ -214,7 +214,8 @@ public class GameHud : MonoBehaviour {
             return;
 
         // A release inside the 0.15s window delays silencing until the window ends, so misbehaving
-        // lasts at least that long; no projectile is shot in that case.
+        // lasts at least that long; no projectile is shot in that case. The window is cleared, so
+        // the next press is taken at once.
         if (_monkeyTimer > 0)
         {
             Invoke("SilentBoys", _monkeyTimer);
@@ -357,6 +358,7 @@ public class GameHud : MonoBehaviour {
     public void TutorialSeen()
     {
         _questionPanelObj.transform.FindChild("AnimObject/Tutorial Panel").gameObject.SetActive(false);
+        GamePlayerPrefs.Instance.CompleteTutorial();
 
         StartTime();
     }
@@ -486,13 +488,13 @@ public class GameHud : MonoBehaviour {
                     break;
                 }
 
-                lns.Add(restOfText.Substring(0, spaceIndex).Trim());
+                lns.Add(restOfText.Substring(spaceIndex).Trim());
 
-                restOfText = restOfText.Substring(spaceIndex).Trim();
+                restOfText = restOfText.Substring(0, spaceIndex).Trim();
             }
 
-            // Pieces are written in reverse of the order they were cut.
-            for (int j = lns.Count - 1; j >= 0; j--)
+            // Pieces are written in the order they were cut, the end of the text first.
+            for (int j = 0; j < lns.Count; j++)
             {
                 sb.AppendLine(lns[j]);
                 linesCount++;

@@ -25,15 +25,16 @@ public class LessonQuestion : MonoBehaviour
     {
         List<Question> result=new List<Question>();
 
-        var reader = new StreamReader(@"C:\madrese\1.txt");
+        using var reader = new StreamReader(@"C:\madrese\1.txt");
         while (!reader.EndOfStream)
         {
             string line = reader.ReadLine().Trim();
         // Skips lines starting with ",," and lines over 100 characters.
         if(line.StartsWith(",,")||line.Length>100)continue;
         // Tab-separated: column 0 is the question, 1 to 3 the choices and 5 the answer; column 4
-        // is not read.
+        // is not read. Rows with fewer than six columns are skipped.
         string[] lLin1 = line.Split('\t');
+        if(lLin1.Length<6)continue;
         Question q=new Question();
         q.context = lLin1[0];
 
@@ -51,8 +52,9 @@ public class LessonQuestion : MonoBehaviour
                 if (len == -1) { remPos = -1; continue; }
                 string toform=string.Empty;
                 for (int j = 0; j < len; j++) { toform += "_"; }
-            q.context.Remove(remPos,len);
-            q.context.Insert(remPos,toform);
+            q.context = q.context.Remove(remPos,len);
+            q.context = q.context.Insert(remPos,toform);
+            remPos = -1;
             }
         }
 

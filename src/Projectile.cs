@@ -35,7 +35,7 @@ public class Projectile : MonoBehaviour {
 
 	public void MoveTo (Vector3 targetPos, float duration = 1)
     {
-        MoveTo(myTransform.position, targetPos, duration);
+        MoveTo(myTransform.localPosition, targetPos, duration);
 	}
 
     public void MoveTo(Vector3 startPos, Vector3 targetPos, float duration = 1)

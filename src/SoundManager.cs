@@ -107,6 +107,9 @@ public class SoundManager : MonoBehaviour
     {
         StopTeacherSound();
         _teacherSoundState = TeacherSoundStates.Question;
+        // Without a Question child there is no question sound to play.
+        if (_questionSounds.Count == 0)
+            return;
 
         _questionSoundIndex = Random.Range(0, _questionSounds.Count);
         _teacherPlayingSound = _questionSounds[_questionSoundIndex];

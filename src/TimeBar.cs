@@ -41,9 +41,8 @@ public class TimeBar : MonoBehaviour {
 	void Update () {
 		if(alive)
         {
-            // Adds a fixed step per frame, not scaled time, so the bar keeps draining while
-            // Time.timeScale is 0.
-            time += Time.fixedDeltaTime;
+            // Adds unscaled time, so the bar keeps draining while Time.timeScale is 0.
+            time += Time.unscaledDeltaTime;
             float t = time / duration;
 
             if (t >= 1)

@@ -21,6 +21,7 @@ public class JobTests
     {
         Console.SetOut(_log);
         PlayerPrefs.DeleteAll();
+        GamePlayerPrefs.Instance.CompleteTutorial();
         Start(1);
     }
 
@@ -70,15 +71,26 @@ public class JobTests
     }
 
     [Fact]
-    public void Tutorial_shows_once_turns_its_frames_and_closes_on_the_last_or_a_press()
+    public void Tutorial_shows_until_the_first_question_tutorial_is_seen_and_closes_on_the_last_frame_or_a_press()
     {
+        PlayerPrefs.DeleteAll();
+        Start(1);
         Assert.NotNull(Find("HUD/Tutorial/Frame 0"));
-        Assert.True(GamePlayerPrefs.Instance.IsTutorialCompleted());
         Run("click HUD/Tutorial", "click HUD/Tutorial");
         Assert.Null(Find("HUD/Tutorial/Frame 1"));
         Assert.NotNull(Find("HUD/Tutorial/Frame 2"));
         Run("click HUD/Tutorial");
         Assert.Null(Find("HUD/Tutorial"));
+
+        Caught();
+        Image bar = Find(Panel + "Time Bar").GetComponent<Image>();
+        Run("wait 1");
+        Assert.Equal(1, bar.fillAmount);
+        Assert.False(GamePlayerPrefs.Instance.IsTutorialCompleted());
+        Run("click " + Panel + "Tutorial Panel", "wait 1.5");
+        Assert.Null(Find(Panel + "Tutorial Panel"));
+        Assert.True(bar.fillAmount < 1);
+        Assert.True(GamePlayerPrefs.Instance.IsTutorialCompleted());
 
         Start(1);
         Assert.Null(Find("HUD/Tutorial"));
@@ -111,6 +123,10 @@ public class JobTests
         Assert.True(Classroom.Instance.IsMonkeying);
         Run("wait 0.1");
         Assert.False(Classroom.Instance.IsMonkeying);
+
+        // A press right after a quick release holds on past the pending silence.
+        Run("press", "release", "wait 0.06", "press", "wait 0.2");
+        Assert.True(Classroom.Instance.IsMonkeying);
     }
 
     [Fact]
@@ -138,6 +154,15 @@ public class JobTests
         Assert.Equal(1, bar.fillAmount);
         Run("wait 4.1");
         Assert.InRange(bar.fillAmount, 0.49f, 0.51f);
+        for (int frame = 0; frame < 50; frame++)
+            Engine.Frame(0.04f);
+        Assert.InRange(bar.fillAmount, 0.24f, 0.26f);
+
+        // The teacher asks even without the optional question sound.
+        Scene.Build();
+        Find("Sound/Teacher/Question").transform.SetParent(null);
+        Engine.Frame(0.02f);
+        Caught();
     }
 
     [Fact]
@@ -223,7 +248,7 @@ public class JobTests
     public void Import_keeps_eligible_rows_of_the_named_file_and_Fix_mends_and_reports()
     {
         File.WriteAllLines(@"C:\madrese\1.txt", new[] {
-            " پایتخت ایران کجاست؟\tتهران\tشیراز\tتبریز\t\t1",
+            " پایتخت ایران ؟؟؟ است؟\tتهران\tشیراز\tتبریز\t\t1",
             ",,row skipped",
             new string('x', 101),
             "q\ta\tb\tc\t\tone",
@@ -233,7 +258,7 @@ public class JobTests
         File.Delete(@"C:\madrese\1.txt");
         Assert.Contains("found 1 eligible question(s)", _log.ToString());
         Question imported = Classroom.Instance.LessonQuestion.QuestionsArray.Single();
-        Assert.Equal(RTL.GetText("پایتخت ایران کجاست؟", RTL.NumberFormat.RTLNumber), imported.context);
+        Assert.Equal(RTL.GetText("پایتخت ایران ___ است؟", RTL.NumberFormat.RTLNumber), imported.context);
         Assert.Equal(RTL.GetText("شیراز", RTL.NumberFormat.RTLNumber), imported.selections[1]);
         Assert.Equal(1, imported.answer);
 
@@ -336,6 +361,13 @@ public class JobTests
         Assert.Equal(1, done);
         Engine.Frame(0.15f);
         Assert.Equal(new Vector3(2, 2, 2), projectile.transform.localScale);
+
+        // From where it stands in its parent, which need not be at the origin.
+        projectile.transform.SetParent(new GameObject("Parent").transform);
+        projectile.transform.parent.localPosition = new Vector3(100, 0, 0);
+        projectile.MoveTo(new Vector3(0, 0, 0), 0.3f);
+        Engine.Frame(0.15f);
+        Assert.Equal(5, projectile.transform.localPosition.x, 3);
 
         FlyingScore score = GameHud.Instance.scoresParent.Find("FlyingScore 1").GetComponent<FlyingScore>();
         score.Activate(10, new Vector2(5, 6));

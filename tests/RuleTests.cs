@@ -9,9 +9,9 @@ public class RuleTests
     public void BreakIntoLines_wraps_each_paragraph_last_piece_first_and_keeps_unbreakable_text_whole()
     {
         int lines;
-        string text = GameHud.BreakIntoLines("aaaa bbbb cccc\n\nddddddddddddd", 10, out lines);
-        Assert.Equal("bbbb cccc\naaaa\nddddddddddddd\n", text);
-        Assert.Equal(3, lines);
+        string text = GameHud.BreakIntoLines("aaaa bbbb cccc dddd eeee\n\nddddddddddddd", 10, out lines);
+        Assert.Equal("dddd eeee\nbbbb cccc\naaaa\nddddddddddddd\n", text);
+        Assert.Equal(4, lines);
     }
 
     [Fact]

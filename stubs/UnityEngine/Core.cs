@@ -254,7 +254,14 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            StartCoroutine(CallAfter(methodName, time));
+            Coroutine coroutine = StartCoroutine(CallAfter(methodName, time));
+            coroutine.owner = this;
+            coroutine.invoked = methodName;
+        }
+
+        public void CancelInvoke(string methodName)
+        {
+            Coroutine.running.RemoveAll(coroutine => coroutine.owner == this && coroutine.invoked == methodName);
         }
 
         private IEnumerator CallAfter(string methodName, float time)
@@ -288,6 +295,8 @@ namespace UnityEngine
         internal static List<Coroutine> running = new List<Coroutine>();
         private IEnumerator _routine;
         private float _resumeTime;
+        internal MonoBehaviour owner;
+        internal string invoked;
 
         internal Coroutine(IEnumerator routine)
         {
