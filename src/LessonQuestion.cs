@@ -33,15 +33,15 @@ public class LessonQuestion : MonoBehaviour
         if(line.StartsWith(",,")||line.Length>100)continue;
         // Tab-separated: column 0 is the question, 1 to 3 the choices and 5 the answer; column 4
         // is not read. Rows with fewer than six columns are skipped.
-        string[] lLin1 = line.Split('\t');
-        if(lLin1.Length<6)continue;
+        string[] columns = line.Split('\t');
+        if(columns.Length<6)continue;
         Question q=new Question();
-        q.context = lLin1[0];
+        q.context = columns[0];
 
             int remPos=-1;
         for(int i=0;i<q.context.Length;++i)
         {
-            if (q.context[i] == '؟' || q.context[i] == '؟')
+            if (q.context[i] == '؟')
             {
                 if(remPos==-1)remPos=i;
             }
@@ -50,10 +50,10 @@ public class LessonQuestion : MonoBehaviour
             {
                 int len = i- remPos;
                 if (len == -1) { remPos = -1; continue; }
-                string toform=string.Empty;
-                for (int j = 0; j < len; j++) { toform += "_"; }
+                string underscores=string.Empty;
+                for (int j = 0; j < len; j++) { underscores += "_"; }
             q.context = q.context.Remove(remPos,len);
-            q.context = q.context.Insert(remPos,toform);
+            q.context = q.context.Insert(remPos,underscores);
             remPos = -1;
             }
         }
@@ -62,15 +62,13 @@ public class LessonQuestion : MonoBehaviour
             q.context = RTL.GetText(q.context,RTL.NumberFormat.RTLNumber);
             
         q.selections=new string[3];
-        q.selections[0] = RTL.GetText(lLin1[1], RTL.NumberFormat.RTLNumber);
-        q.selections[1] = RTL.GetText(lLin1[2], RTL.NumberFormat.RTLNumber);
-        q.selections[2] = RTL.GetText(lLin1[3], RTL.NumberFormat.RTLNumber);
+        q.selections[0] = RTL.GetText(columns[1], RTL.NumberFormat.RTLNumber);
+        q.selections[1] = RTL.GetText(columns[2], RTL.NumberFormat.RTLNumber);
+        q.selections[2] = RTL.GetText(columns[3], RTL.NumberFormat.RTLNumber);
 
         q.IsInPersian = true;
-            int test = -1;
             // Rows whose answer column is not an integer or is above 3 are dropped.
-            if (!int.TryParse(lLin1[5], out test)) continue;
-        q.answer = int.Parse(lLin1[5]);
+            if (!int.TryParse(columns[5], out q.answer)) continue;
         if(q.answer>3)continue;
         result.Add(q);
         }
@@ -124,7 +122,6 @@ public class LessonQuestion : MonoBehaviour
 
 	    _lastQuestionIndex = indx;
 
-	    Question randomQ = QuestionsArray[indx];
-	    return randomQ;
+	    return QuestionsArray[indx];
 	}
 }
