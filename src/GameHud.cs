@@ -374,19 +374,19 @@ public class GameHud : MonoBehaviour {
 		bool correct = sel == _questionAnswer;
 		Classroom.Instance.AnswerQuestion(correct);
 
-        RectTransform myImage = (RectTransform) (!correct ? falseGO.transform : trueGO.transform);
+        RectTransform mark = (RectTransform) (!correct ? falseGO.transform : trueGO.transform);
 
         if (sel != -1)
         {
             StartCoroutine(_Blink(questionSlots[sel - 1], !correct ? falseColor : trueColor));
 
             // The verdict mark lines up with the chosen slot, or with the time bar on timeout.
-            myImage.anchoredPosition = new Vector2(myImage.anchoredPosition.x, questionSlots[sel - 1].rectTransform.anchoredPosition.y);
+            mark.anchoredPosition = new Vector2(mark.anchoredPosition.x, questionSlots[sel - 1].rectTransform.anchoredPosition.y);
             _timeBar.Pause();
         }
         else
         {
-            myImage.anchoredPosition = new Vector2(myImage.anchoredPosition.x, _timeBar.myTransform.anchoredPosition.y);
+            mark.anchoredPosition = new Vector2(mark.anchoredPosition.x, _timeBar.myTransform.anchoredPosition.y);
         }
 
         preventGO.SetActive(true);
@@ -414,30 +414,30 @@ public class GameHud : MonoBehaviour {
     /// </summary>
     private IEnumerator _Blink(Image slot, Color color)
     {
-        float time = 0.075f;
-        float time2 = 0.05f;
+        float colorTime = 0.075f;
+        float whiteTime = 0.05f;
         
         
         slot.color = color;
-        yield return new WaitForSeconds(time);
+        yield return new WaitForSeconds(colorTime);
 
         slot.color = Color.white;
-        yield return new WaitForSeconds(time2);
+        yield return new WaitForSeconds(whiteTime);
 
         slot.color = color;
-        yield return new WaitForSeconds(time);
+        yield return new WaitForSeconds(colorTime);
 
         slot.color = Color.white;
-        yield return new WaitForSeconds(time2);
+        yield return new WaitForSeconds(whiteTime);
 
         slot.color = color;
-        yield return new WaitForSeconds(time);
+        yield return new WaitForSeconds(colorTime);
 
         slot.color = Color.white;
-        yield return new WaitForSeconds(time2);
+        yield return new WaitForSeconds(whiteTime);
 
         slot.color = color;
-        yield return new WaitForSeconds(time);
+        yield return new WaitForSeconds(colorTime);
     }
 
 	private void ShowPausePanel()
@@ -466,12 +466,12 @@ public class GameHud : MonoBehaviour {
         {
             restOfText = lines[i];
 
-            List<string> lns = new List<string>();
+            List<string> pieces = new List<string>();
             while (true)
             {
                 if (restOfText.Length <= lineLength)
                 {
-                    lns.Add(restOfText.Trim());
+                    pieces.Add(restOfText.Trim());
                     break;
                 }
 
@@ -484,19 +484,19 @@ public class GameHud : MonoBehaviour {
                 // lineLength.
                 if (spaceIndex == -1)
                 {
-                    lns.Add(restOfText.Trim());
+                    pieces.Add(restOfText.Trim());
                     break;
                 }
 
-                lns.Add(restOfText.Substring(spaceIndex).Trim());
+                pieces.Add(restOfText.Substring(spaceIndex).Trim());
 
                 restOfText = restOfText.Substring(0, spaceIndex).Trim();
             }
 
             // Pieces are written in the order they were cut, the end of the text first.
-            for (int j = 0; j < lns.Count; j++)
+            for (int j = 0; j < pieces.Count; j++)
             {
-                sb.AppendLine(lns[j]);
+                sb.AppendLine(pieces[j]);
                 linesCount++;
             }
         }
